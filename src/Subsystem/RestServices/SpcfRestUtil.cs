@@ -43,7 +43,7 @@ namespace Intuit.Spc.Foundations.Subsystem.RestServices
 			private SpcfStringBuilder mBuffer;
 			private SpcfXmlWriter mWriter;
 			private SpcfArrayList<string> mXmlCollection;
-			private bool mWriteRaw = true;
+			private bool mWriteRaw = false;
 			public virtual void StartDocument()
 			{
 			}
@@ -156,7 +156,7 @@ namespace Intuit.Spc.Foundations.Subsystem.RestServices
 			}
 			public virtual void ElementValue(string val)
 			{
-				// mWriteRaw is always true, so text is written without escaping.
+				// mWriteRaw is false: the parser delivers text unescaped, so it is escaped again here.
 				if (mWriteRaw)
 				{
 					mWriter.WriteRaw(val);

@@ -1,7 +1,6 @@
 using System;
 using System.Text;
 using System.Reflection;
-using Intuit.Spc.Foundations.Component;
 using Intuit.Spc.Foundations.Portability;
 using Intuit.Spc.Foundations.Portability.Io;
 using Intuit.Spc.Foundations.Portability.Reflect;

@@ -94,10 +94,10 @@ namespace Intuit.Spc.Foundations.SubsystemSpecific.RestServices {
    /// </summary>
    private int mParentLevel = -1;
    /// <summary>
-   /// Always true here, so text is written unescaped and reaches the captured XML exactly as the
-   /// parser delivered it.
+   /// False here: the parser delivers text unescaped, so it is escaped again on its way into the
+   /// captured XML.
    /// </summary>
-   private bool mWriteRaw = true;
+   private bool mWriteRaw = false;
    private SpcfStringBuilder mBuffer = null ;
    private SpcfXmlWriter mWriter = null;
    private SpcfArrayList<String> mEntityExtensions = null;

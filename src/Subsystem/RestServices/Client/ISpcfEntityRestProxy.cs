@@ -1,4 +1,3 @@
-using Intuit.Spc.Foundations.Component;
 using Intuit.Spc.Foundations.Component.Proxy;
 using Intuit.Spc.Foundations.Portability;
 using Intuit.Spc.Foundations.Portability.Collections;

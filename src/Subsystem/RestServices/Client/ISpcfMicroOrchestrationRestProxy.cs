@@ -1,4 +1,3 @@
-using Intuit.Spc.Foundations.Component;
 using Intuit.Spc.Foundations.Component.Proxy;
 using Intuit.Spc.Foundations.Subsystem.Orchestration.Services;
 using Intuit.Spc.Foundations.SubsystemSpecific.RestServices;

@@ -1,0 +1,8 @@
+namespace Intuit.Spc.Foundations.Component.Proxy
+{
+	public enum SpcfProtocolEnum
+	{
+		Rest,
+		HTTP
+	}
+}

@@ -1,0 +1,8 @@
+namespace Intuit.Spc.Foundations.Portability.Collections
+{
+	public interface ISpcfIterator<T>
+	{
+		bool HasNext();
+		T Next();
+	}
+}

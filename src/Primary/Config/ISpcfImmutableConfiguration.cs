@@ -1,0 +1,10 @@
+namespace Intuit.Spc.Foundations.Primary.Config
+{
+	/// <summary>
+	/// One named configuration, read only.
+	/// </summary>
+	public interface ISpcfImmutableConfiguration
+	{
+		bool GetBoolean(string key);
+	}
+}
