@@ -88,6 +88,9 @@ def select(cls, ident, query, remove):
 
 
 class Handler(BaseHTTPRequestHandler):
+    # keeps each connection open for the next request, as HTTP clients that pool connections expect
+    protocol_version = 'HTTP/1.1'
+
     def reply(self, status, body):
         data = body.encode('utf-8')
         self.send_response(status)
