@@ -56,6 +56,22 @@ namespace Spcf.Tests
 		}
 
 		[Fact]
+		public void InjectedDataFilesEveryChildAndNothingForAnEmptyElement()
+		{
+			SpcfRestXmlInjectedData data = new SpcfRestXmlInjectedData(Stream(
+				"<Spcf:InjectedData xmlns:Spcf=\"Spcf\">"
+				+ "<Spcf:ExtendedAttributes><E xmlns=\"N\">1</E><F xmlns=\"N\">2</F></Spcf:ExtendedAttributes>"
+				+ "<Spcf:CustomizedAttributes><Spcf:Attribute Name=\"Empty\"></Spcf:Attribute>"
+				+ "<Spcf:Attribute Name=\"Color\"><String xmlns=\"System\">Blue</String></Spcf:Attribute></Spcf:CustomizedAttributes>"
+				+ "</Spcf:InjectedData>"));
+
+			Assert.Equal(2, data.EntityExtensions.Size);
+			Assert.Equal("<F xmlns=\"N\">2</F>", data.EntityExtensions.GetItem(1));
+			Assert.Equal(1, data.CustomProperties.Size);
+			Assert.Equal("Color", data.CustomProperties.GetItem(0).KeyItem);
+		}
+
+		[Fact]
 		public void InjectedAttributeWithoutNameIsInvalid()
 		{
 			Assert.Throws<SpcfInvalidXmlException>(() => new SpcfRestXmlInjectedData(Stream(

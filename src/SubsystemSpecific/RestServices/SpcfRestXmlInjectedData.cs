@@ -219,8 +219,8 @@ namespace Intuit.Spc.Foundations.SubsystemSpecific.RestServices {
        if (mParentLevel == -1) {
          return;
        }
-       // The first child of a captured element opens a new buffer, so each child subtree becomes
-       // one XML document. With several children, the later ones overwrite the earlier buffer.
+       // Each child of a captured element opens a new buffer, so each child subtree becomes one
+       // XML document, filed when the child ends.
        if (mLevel == mParentLevel + 1) {
          mBuffer = SpcfFactory.Instance.CreateStringBuilder();
          mWriter = SpcfXmlWriter.CreateInstance(mBuffer);
@@ -290,15 +290,24 @@ namespace Intuit.Spc.Foundations.SubsystemSpecific.RestServices {
    public virtual void EndElement(String uri, String name, String qName) {
 
      try {
-     // Depth is decremented before the comparison, so closing the captured element brings mLevel
-     // back to mParentLevel.
+     // Depth is decremented before the comparison, so closing a child of the captured element
+     // brings mLevel back to mParentLevel, and closing the captured element itself goes below it.
      mLevel--;
      if (mParentLevel == -1) {
        return;
      }
+     // The captured element's own end tag ends the capture; one without children files nothing.
+     // The tag context before the capture is restored, so following sibling Attribute elements
+     // still see SpecializedAttributes as their parent.
+     if (mLevel < mParentLevel) {
+       mParentLevel = -1;
+       mParentTag = mGrandParentTag;
+       mGrandParentTag = null;
+       return;
+     }
      mWriter.WriteEndElement();
-     // The captured element's own end tag closes the document. The buffer is then filed by tag:
-     // extension, dynamic property, or custom property.
+     // A child's end tag closes its document. The buffer is then filed by tag: extension, dynamic
+     // property, or custom property.
      if (mLevel == mParentLevel) {
        mWriter.WriteEndDocument();
        if(mParentTag.Equals("Spcf:ExtendedAttributes")){
@@ -315,11 +324,6 @@ namespace Intuit.Spc.Foundations.SubsystemSpecific.RestServices {
          item.ValueItem = mBuffer.ToString();
          mEntityCustomProperties.Add(item);
        }
-       mParentLevel = -1;
-       // The tag context before the capture is restored, so following sibling Attribute elements
-       // still see SpecializedAttributes as their parent.
-       mParentTag = mGrandParentTag;
-       mGrandParentTag = null;
        mWriter = null;
        mBuffer = null;
      }
