@@ -57,12 +57,14 @@ namespace Spcf.Tests
 			Customer found = mEntities.Find<Customer>(CustomerClass, smith.Id);
 			SpcfList<Customer> all = mEntities.Find<Customer>(CustomerClass);
 			SpcfList<Customer> jones = mEntities.Find<Customer>(CustomerClass, NameIs("Jones"));
+			SpcfList<Customer> smiths = mEntities.Find<Customer>(CustomerClass, NameIs("Smith & Sons"));
 
 			Assert.Equal("Smith & Sons", found.Name);
 			Assert.Equal("Reno", found.Address.City);
 			Assert.True(all.Size >= 2);
 			Assert.Equal(1, jones.Size);
 			Assert.Equal("Jones", jones.GetItem(0).Name);
+			Assert.Equal(1, smiths.Size);
 		}
 
 		[Fact]
@@ -70,9 +72,11 @@ namespace Spcf.Tests
 		{
 			Customer gone = mEntities.Save<Customer>(new Customer { Name = "Gone" });
 			mEntities.Save<Customer>(new Customer { Name = "Gone by query" });
+			mEntities.Save<Customer>(new Customer { Name = "Gone & gone" });
 
 			Assert.Equal("Gone", mEntities.Delete<Customer>(CustomerClass, gone.Id).Name);
 			Assert.Equal(1, mEntities.Delete<Customer>(CustomerClass, NameIs("Gone by query")).Size);
+			Assert.Equal(1, mEntities.Delete<Customer>(CustomerClass, NameIs("Gone & gone")).Size);
 			Assert.Null(mEntities.Find<Customer>(CustomerClass, gone.Id));
 			Assert.Equal(0, mEntities.Find<Customer>(CustomerClass, NameIs("Gone by query")).Size);
 		}

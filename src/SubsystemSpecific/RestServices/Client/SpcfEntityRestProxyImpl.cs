@@ -111,9 +111,9 @@ namespace Intuit.Spc.Foundations.SubsystemSpecific.RestServices.Client
 					{
 						paramString += "&";
 					}
-					// Names and values are joined as they are, without URL encoding. For example,
-					// {a=1,b=2} gives "?a=1&b=2".
-					paramString += pair.KeyItem + "=" + pair.ValueItem;
+					// Names and values are URL-encoded, so "&", "=" or "#" in a value stays in it, and
+					// a null value is sent empty. For example, {a=1,b=x&y} gives "?a=1&b=x%26y".
+					paramString += Uri.EscapeDataString(pair.KeyItem) + "=" + Uri.EscapeDataString(pair.ValueItem ?? "");
 					idx++;
 				}
 			}
@@ -191,7 +191,7 @@ namespace Intuit.Spc.Foundations.SubsystemSpecific.RestServices.Client
 					{
 						paramString += "&";
 					}
-					paramString += pair.KeyItem + "=" + pair.ValueItem;
+					paramString += Uri.EscapeDataString(pair.KeyItem) + "=" + Uri.EscapeDataString(pair.ValueItem ?? "");
 					idx++;
 				}
 			}
