@@ -151,8 +151,12 @@ namespace Intuit.Spc.Foundations.SubsystemSpecific.RestServices
                                 String  _tmpRes;
                                 String _start   = "<SpcfEntityServiceResult operation=\"GET\">";
                                 
-                                // As in the proxy, the wrapper start tag must match exactly or
-                                // there is no element at index 1.
+                                // As in the proxy, the wrapper start tag must match exactly; a
+                                // reply without it is refused with its text.
+                                if (!_receivedString.Contains (_start))
+                                {
+                                    throw new SpcfRemoteProxyException ("no entity service result in reply: " + _receivedString);
+                                }
                                 _tmpRes = SpcfStringUtil.Split (_receivedString, _start)[1];
 
                                 String _end     = "</SpcfEntityServiceResult>";

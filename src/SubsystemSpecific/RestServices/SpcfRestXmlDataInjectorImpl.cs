@@ -77,7 +77,7 @@ namespace Intuit.Spc.Foundations.SubsystemSpecific.RestServices
 		/// <summary>
 		/// Used by base implementation to prevent circular serialization issues.
 		/// </summary>
-		SpcfHashSet<String> mIdSet = SpcfHashSet<object>.CreateInstance<string>();
+		SpcfHashSet<object> mIdSet = SpcfHashSet<object>.CreateInstance<object>();
 
 		/// <summary>
 		/// Constants for XML serialization
@@ -109,15 +109,14 @@ namespace Intuit.Spc.Foundations.SubsystemSpecific.RestServices
 		{
 			SpcfParamValidator.CheckIsNotNull(serializedObject, "serializedObject");
 			
-			// An object whose hash code was already seen since the last Reset yields no injected
-			// data. This keeps SerializeObject, which hands this injector back to the binder, from
-			// recursing through cyclic graphs. Two distinct objects that share a hash code also
-			// suppress each other.
-			if(mIdSet.Contains(serializedObject.GetHashCode().ToString())) return "";
+			// An object already seen since the last Reset yields no injected data. This keeps
+			// SerializeObject, which hands this injector back to the binder, from recursing
+			// through cyclic graphs.
+			if(mIdSet.Contains(serializedObject)) return "";
 			
-			// The key is recorded before any nested serialization starts, so a re-entrant call for
-			// the same object returns "" instead of looping.
-			mIdSet.Add(serializedObject.GetHashCode().ToString());
+			// The object is recorded before any nested serialization starts, so a re-entrant call
+			// for the same object returns "" instead of looping.
+			mIdSet.Add(serializedObject);
 			
 			SpcfStringBuilder resultBuilder = SpcfStringBuilder.CreateInstance();
 
@@ -128,8 +127,7 @@ namespace Intuit.Spc.Foundations.SubsystemSpecific.RestServices
 			try
 			{
 				// A non-entity object throws InvalidCastException here. That exception is
-				// swallowed below, so the method returns "" for it, but its hash code stays in
-				// mIdSet.
+				// swallowed below, so the method returns "" for it, but it stays in mIdSet.
 				SpcfEntity entity = (SpcfEntity)serializedObject;
 				SpcfAbstractEntityType et = entity.EntityInfo.InstanceDefinition;
 				

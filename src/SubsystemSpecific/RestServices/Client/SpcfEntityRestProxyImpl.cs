@@ -43,8 +43,12 @@ namespace Intuit.Spc.Foundations.SubsystemSpecific.RestServices.Client
             T ret = default(T); 
 			if (respString != null && !respString.Equals(""))
 			{
-				// The result entity is taken from between the POST result tags. If the start tag
-				// is missing, indexing [1] fails.
+				// The result entity is taken from between the POST result tags. A reply without
+				// the start tag, such as an error page, is refused with its text.
+				if (!respString.Contains("<SpcfEntityServiceResult operation=\"POST\">"))
+				{
+					throw new SpcfRemoteProxyException("no entity service result in reply: " + respString);
+				}
 				string spcfEntityServiceResultStart = SpcfStringUtil.Split(respString, "<SpcfEntityServiceResult operation=\"POST\">")[1]; 
 				string spcfResultEntity = SpcfStringUtil.Split(spcfEntityServiceResultStart, "</SpcfEntityServiceResult>")[0];
                 SpcfReader reader = SpcfReader.CreateInstance(new SpcfMemoryStream(SpcfStringUtil.GetBytes(spcfResultEntity)));

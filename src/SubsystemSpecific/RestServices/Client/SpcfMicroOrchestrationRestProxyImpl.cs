@@ -84,8 +84,12 @@ namespace Intuit.Spc.Foundations.SubsystemSpecific.RestServices.Client
                 String _start   = "<SpcfMicroOrchestrationServiceResult operation=\"POST\">";
                 
                 // Only the text between the result wrapper tags is deserialized. The start tag
-                // must match exactly, attribute and quoting included, and must appear in the
-                // reply, or there is no element at index 1.
+                // must match exactly, attribute and quoting included; a reply without it is
+                // refused with its text.
+                if (!_receivedString.Contains (_start))
+                {
+                    throw new SpcfRemoteProxyException ("no micro-orchestration service result in reply: " + _receivedString);
+                }
                 _tmpRes = SpcfStringUtil.Split (_receivedString, _start)[1];
 
                 String _end     = "</SpcfMicroOrchestrationServiceResult>";
