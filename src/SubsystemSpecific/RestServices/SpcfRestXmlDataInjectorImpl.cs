@@ -82,14 +82,9 @@ namespace Intuit.Spc.Foundations.SubsystemSpecific.RestServices
 		/// <summary>
 		/// Constants for XML serialization
 		/// </summary>
-		private const string GreaterThan = "<";
-		/// <summary>
-		/// The names of these two constants are swapped against their values: GreaterThan holds
-		/// "&lt;" and LessThan holds "&gt;". BeginTag and EndTag rely on the values, so swapping
-		/// the names back without also swapping their uses would break every emitted tag.
-		/// </summary>
-		private const string LessThan = ">";
-		private const string GreaterThanSlash = "</";
+		private const string LessThan = "<";
+		private const string GreaterThan = ">";
+		private const string LessThanSlash = "</";
 		private const string NamespaceAttributePrefix = "xmlns:";
 		private const string Colon = ":";
 		private const string Space = " ";
@@ -224,7 +219,7 @@ namespace Intuit.Spc.Foundations.SubsystemSpecific.RestServices
 									{
 										SpcfArrayList<SpcfPair<string, string>> dynamic_prop_attrs = SpcfArrayList<object>.CreateInstance<SpcfPair<string, string>>();
 										
-										dynamic_prop_attrs.Add(new SpcfPair<string, string>("Name", prop_name));
+										dynamic_prop_attrs.Add(new SpcfPair<string, string>(EntityDynamicPropNameAttr, prop_name));
 										
 										specializedBuilder.Append(BeginTag(EntityDynamicPropTag, dynamic_prop_attrs, "Spcf", "Spcf"));
 										specializedBuilder.Append(dynamic_prop_xml);
@@ -261,7 +256,7 @@ namespace Intuit.Spc.Foundations.SubsystemSpecific.RestServices
 								string custom_prop_name = prop.Name;
 								SpcfArrayList<SpcfPair<string, string>> custom_prop_attrs = SpcfArrayList<object>.CreateInstance<SpcfPair<string, string>>();
 								
-								custom_prop_attrs.Add(new SpcfPair<string, string>("Name", custom_prop_name));
+								custom_prop_attrs.Add(new SpcfPair<string, string>(EntityCustomPropNameAttr, custom_prop_name));
 								
 								customBuilder.Append(BeginTag(EntityCustomPropTag, custom_prop_attrs, "Spcf", "Spcf"));
 								customBuilder.Append(custom_prop_xml);
@@ -513,7 +508,7 @@ namespace Intuit.Spc.Foundations.SubsystemSpecific.RestServices
 			{
 				try
 				{
-					tryCastApplicationException = (SpcfApplicationException)(object)currentException;
+					tryCastApplicationException = (SpcfApplicationException)currentException;
 				}
 				catch(Exception)
 				{
@@ -549,7 +544,7 @@ namespace Intuit.Spc.Foundations.SubsystemSpecific.RestServices
 			
 			if(tagName != null && !tagName.Equals(""))
 			{
-				sb.Append(GreaterThan);
+				sb.Append(LessThan);
 				
 				if(prefix != null && !prefix.Equals(""))
 				{
@@ -589,7 +584,7 @@ namespace Intuit.Spc.Foundations.SubsystemSpecific.RestServices
 					}
 				}
 				
-				sb.Append(LessThan);
+				sb.Append(GreaterThan);
 			}
 			
 			return sb.ToString();
@@ -602,7 +597,7 @@ namespace Intuit.Spc.Foundations.SubsystemSpecific.RestServices
 			// An empty or null tag name yields "", mirroring BeginTag.
 			if(tagName != null && !tagName.Equals(""))
 			{
-				sb.Append(GreaterThanSlash);
+				sb.Append(LessThanSlash);
 				
 				if(prefix != null && !prefix.Equals(""))
 				{
@@ -611,7 +606,7 @@ namespace Intuit.Spc.Foundations.SubsystemSpecific.RestServices
 				}
 				
 				sb.Append(tagName);
-				sb.Append(LessThan);
+				sb.Append(GreaterThan);
 			}
 			
 			return sb.ToString();
@@ -621,16 +616,16 @@ namespace Intuit.Spc.Foundations.SubsystemSpecific.RestServices
 		{
 			// If either argument is null, the result is "". That counts as "no value" to the
 			// callers, which then skip the property.
-			SpcfStringBuilder base64str = SpcfStringBuilder.CreateInstance();
+			SpcfStringBuilder builder = SpcfStringBuilder.CreateInstance();
 			
 			if(entity != null && propDefn != null)
 			{
 				object ent_prop = entity.GetProperty(propDefn);
 					
-				base64str.Append(SerializeObject(ent_prop, objectResolver));
+				builder.Append(SerializeObject(ent_prop, objectResolver));
 			}
 			
-			return base64str.ToString();
+			return builder.ToString();
 		}
 
 		string SerializeObject(object aObj, ISpcfObjectResolver objectResolver)
