@@ -38,7 +38,7 @@ namespace Intuit.Spc.Foundations.SubsystemSpecific.RestServices
         {
             // The repository is taken from the global component factory when the resolver is
             // built, so the factory must be started first.
-            mRepository     = (ISpcfRepository)SpcfComponentFactory.Instance.GetComponent<ISpcfRepository>("Repository");
+            mRepository     = SpcfComponentFactory.Instance.GetComponent<ISpcfRepository>("Repository");
         }
 
         /// <summary>
@@ -81,7 +81,7 @@ namespace Intuit.Spc.Foundations.SubsystemSpecific.RestServices
                     {
                         // it is possible we have resolved the object already since we're in
                         // the middle of unmarshalling
-                        return (objectResolver.ResolveIdentity (_id, (SpcfClass)null, (SpcfXmlBinderResolve)null));
+                        return (objectResolver.ResolveIdentity (_id, null, null));
                     }
                 }
                 else
@@ -94,7 +94,7 @@ namespace Intuit.Spc.Foundations.SubsystemSpecific.RestServices
                 // looked up locally. Otherwise the link is fetched over HTTP.
                 String _context = SpcfRestHrefResolver.RootContext;
 
-                // REST-PRIVATE: _aContext is set the first time we start parsing the return
+                // REST-PRIVATE: _context is set the first time we start parsing the return
                 // from a web service.  From here on, there task will be to unmarshall an object
                 // from a host's client db -including any objects that are referenced in the payload.
                 // Since these objects are not exposed to the remote client via a servlet (actually
@@ -144,11 +144,11 @@ namespace Intuit.Spc.Foundations.SubsystemSpecific.RestServices
                         {
                             _aRestClient.Operation  = "GET";
                             String _receivedString;
-                            _receivedString = _aRestClient.Send ((String)null);
+                            _receivedString = _aRestClient.Send (null);
 
                             if ((_receivedString != null) && (!_receivedString.Equals ("")))
                             {
-                                String  _tmpRes;
+                                String  _payload;
                                 String _start   = "<SpcfEntityServiceResult operation=\"GET\">";
                                 
                                 // As in the proxy, the wrapper start tag must match exactly; a
@@ -157,14 +157,14 @@ namespace Intuit.Spc.Foundations.SubsystemSpecific.RestServices
                                 {
                                     throw new SpcfRemoteProxyException ("no entity service result in reply: " + _receivedString);
                                 }
-                                _tmpRes = SpcfStringUtil.Split (_receivedString, _start)[1];
+                                _payload = SpcfStringUtil.Split (_receivedString, _start)[1];
 
                                 String _end     = "</SpcfEntityServiceResult>";
 
-                                _tmpRes = SpcfStringUtil.Split (_tmpRes, _end)[0];
-                                SpcfMemoryStream _payloadStream = new SpcfMemoryStream(SpcfStringUtil.GetBytes(_tmpRes));
-                                SpcfReader _bfr = SpcfReader.CreateInstance(_payloadStream);
-                                SpcfXmlReader   _aReader    = SpcfXmlReader.CreateInstance(new SpcfXmlReaderSettings(),_bfr);
+                                _payload = SpcfStringUtil.Split (_payload, _end)[0];
+                                SpcfMemoryStream _payloadStream = new SpcfMemoryStream(SpcfStringUtil.GetBytes(_payload));
+                                SpcfReader _reader = SpcfReader.CreateInstance(_payloadStream);
+                                SpcfXmlReader   _aReader    = SpcfXmlReader.CreateInstance(new SpcfXmlReaderSettings(),_reader);
                                 ISpcfXmlNamespaceResolver   _nsResolver     = SpcfXmlDefaultNamespaceResolver.CreateInstance ();
                                 SpcfXmlBinder   _binder             = SpcfXmlBinder.CreateInstance ();
 
@@ -174,7 +174,7 @@ namespace Intuit.Spc.Foundations.SubsystemSpecific.RestServices
                                 _binder.ObjectResolver      = objectResolver;
                                 _binder.ObjectIdentityResolver = SpcfRestObjectIdentityResolver.Instance;
                                 _binder.DataInjector        = SpcfRestXmlDataInjector.CreateInstance ();
-                                _result         = (SpcfEntity)(Object)_binder.Deserialize (_aReader, this, _nsResolver);
+                                _result         = (SpcfEntity)_binder.Deserialize (_aReader, this, _nsResolver);
                             }
                         }
                     }

@@ -70,17 +70,15 @@ namespace Intuit.Spc.Foundations.SubsystemSpecific.RestServices.Client
             mRestClient.Operation = "POST";
             ((SpcfRestClient)mRestClient).DataInjector = SpcfRestXmlDataInjector.CreateInstance ();
 
-            ISpcfRemoteClient _aRestClient;
-            _aRestClient    = mRestClient;
             String _receivedString;
-            _receivedString = (String)_aRestClient.Invoke (command);
+            _receivedString = (String)mRestClient.Invoke (command);
 
             T _result       = default(T);
             // A null or empty reply yields default(T), which is null for reference types, rather
             // than an error.
             if ((_receivedString != null) && (!_receivedString.Equals ("")))
             {
-                String  _tmpRes;
+                String  _payload;
                 String _start   = "<SpcfMicroOrchestrationServiceResult operation=\"POST\">";
                 
                 // Only the text between the result wrapper tags is deserialized. The start tag
@@ -90,15 +88,15 @@ namespace Intuit.Spc.Foundations.SubsystemSpecific.RestServices.Client
                 {
                     throw new SpcfRemoteProxyException ("no micro-orchestration service result in reply: " + _receivedString);
                 }
-                _tmpRes = SpcfStringUtil.Split (_receivedString, _start)[1];
+                _payload = SpcfStringUtil.Split (_receivedString, _start)[1];
 
                 String _end     = "</SpcfMicroOrchestrationServiceResult>";
 
                 // When the end tag repeats, only the text before its first occurrence is kept.
-                _tmpRes = SpcfStringUtil.Split (_tmpRes, _end)[0];
-                SpcfMemoryStream _payloadStream = new SpcfMemoryStream (SpcfStringUtil.GetBytes (_tmpRes));
-                SpcfReader       _bfr           = SpcfReader.CreateInstance (_payloadStream);
-                SpcfXmlReader    _aReader       = SpcfXmlReader.CreateInstance (new SpcfXmlReaderSettings (), _bfr);
+                _payload = SpcfStringUtil.Split (_payload, _end)[0];
+                SpcfMemoryStream _payloadStream = new SpcfMemoryStream (SpcfStringUtil.GetBytes (_payload));
+                SpcfReader       _reader        = SpcfReader.CreateInstance (_payloadStream);
+                SpcfXmlReader    _aReader       = SpcfXmlReader.CreateInstance (new SpcfXmlReaderSettings (), _reader);
 
                 SpcfXmlBinder     _binder        = SpcfXmlBinder.CreateInstance ();
                 ISpcfXmlNamespaceResolver   _nsResolver     = SpcfXmlDefaultNamespaceResolver.CreateInstance ();
@@ -107,9 +105,8 @@ namespace Intuit.Spc.Foundations.SubsystemSpecific.RestServices.Client
                 ISpcfLinkResolver _resolver     = SpcfRestHrefResolver.Instance;
 
                 _binder.DataInjector = SpcfRestXmlDataInjector.CreateInstance ();
-                // The cast goes through Object so that any T compiles; a mismatched T fails here
-                // at run time.
-                _result         = (T)(Object)_binder.Deserialize (_aReader, _resolver, _nsResolver);
+                // A mismatched T fails here at run time.
+                _result         = (T)_binder.Deserialize (_aReader, _resolver, _nsResolver);
             }
             return (_result);
         }
