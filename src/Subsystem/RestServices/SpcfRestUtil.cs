@@ -13,8 +13,6 @@ namespace Intuit.Spc.Foundations.Subsystem.RestServices
 		/// </summary>
 		public static SpcfList<string> SplitXmlCollection(SpcfStream xmlStream)
 		{
-			SpcfList<string> retXmlCollection = null;
-
 			SpcfReader reader = SpcfReader.CreateInstance(xmlStream);
 			SpcfXmlReader xmlReader = SpcfXmlReader.CreateInstance();
 
@@ -23,9 +21,7 @@ namespace Intuit.Spc.Foundations.Subsystem.RestServices
 			xmlReader.Parse(reader);
 
 			// The list is empty when the root element has no children.
-			retXmlCollection = spcfRestUtilSaxHandler.XmlCollection;
-
-			return retXmlCollection;
+			return spcfRestUtilSaxHandler.XmlCollection;
         }
 
         /// <summary>
@@ -67,7 +63,7 @@ namespace Intuit.Spc.Foundations.Subsystem.RestServices
 					mWriter.WriteStartDocument();
 				}
 				mLevel++;
-				string prefix = "";
+				string nsDefinition = "";
 				// Elements with no namespace must have a qualified name equal to the local name.
 				// Anything else is rejected.
 				if (uri.Length == 0)
@@ -93,22 +89,22 @@ namespace Intuit.Spc.Foundations.Subsystem.RestServices
 					{
 						// This namespace declaration attribute is skipped below, because the
 						// writer already emits it for the element.
-						prefix = "xmlns:" + elementPrefix;
+						nsDefinition = "xmlns:" + elementPrefix;
 					}
 					mWriter.WriteStartElement(name, uri, elementPrefix);
 				}
 				if (attributes != null)
 				{ // Write attributes;
-					for (int ij = 0; ij < attributes.Size; ij++)
+					for (int i = 0; i < attributes.Size; i++)
 					{
-						SpcfXmlAttribute attribute = attributes.GetItem(ij);
+						SpcfXmlAttribute attribute = attributes.GetItem(i);
 						if (attribute.NamespaceUri.Length == 0)
 						{
 							if (!attribute.Name.Equals(attribute.QualifiedName))
 							{
 								throw new SpcfApplicationException("qName != name");
 							}
-							if (!attribute.Name.Equals(prefix))
+							if (!attribute.Name.Equals(nsDefinition))
 							{
 								mWriter.WriteAttributeString(attribute.Name, attribute.Value);
 							}
@@ -121,13 +117,13 @@ namespace Intuit.Spc.Foundations.Subsystem.RestServices
 							}
 							else
 							{
-								string prefix2 = "";
+								string attributePrefix = "";
 								int index = attribute.QualifiedName.LastIndexOf(attribute.Name);
 								if (index > 0)
 								{
-									prefix2 = attribute.QualifiedName.Substring(0, index - 1);
+									attributePrefix = attribute.QualifiedName.Substring(0, index - 1);
 								}
-								mWriter.WriteAttributeString(attribute.Name, attribute.NamespaceUri, prefix2, attribute.Value);
+								mWriter.WriteAttributeString(attribute.Name, attribute.NamespaceUri, attributePrefix, attribute.Value);
 							}
 						}
 					}

@@ -4,7 +4,6 @@ using Intuit.Spc.Foundations.Portability.Collections;
 using Intuit.Spc.Foundations.Portability.Reflect;
 using Intuit.Spc.Foundations.Portability;
 using Intuit.Spc.Foundations.Subsystem.DataAccess.Entity;
-using SpcfEntity = Intuit.Spc.Foundations.Subsystem.DataAccess.Entity.SpcfEntity;
 using Intuit.Spc.Foundations.SubsystemSpecific.RestServices.Client;
 
 namespace Intuit.Spc.Foundations.Subsystem.RestServices.Client

@@ -7,8 +7,6 @@ using Intuit.Spc.Foundations.Portability.Net;
 using Intuit.Spc.Foundations.Subsystem.DataAccess.Entity;
 using Intuit.Spc.Foundations.Primary.Xml;
 using Intuit.Spc.Foundations.Portability.Io;
-using ISpcfFilelinkResolver = Intuit.Spc.Foundations.Primary.Serialization.ISpcfLinkResolver;
-using SpcfFilelinkResolver = Intuit.Spc.Foundations.Subsystem.RestServices.SpcfRestHrefResolver;
 using Intuit.Spc.Foundations.Subsystem.RestServices;
 using Intuit.Spc.Foundations.Subsystem.RestServices.Client;
 using Intuit.Spc.Foundations.Component.Proxy.Client;
@@ -56,7 +54,7 @@ namespace Intuit.Spc.Foundations.SubsystemSpecific.RestServices.Client
 
 				SpcfXmlBinder binder = SpcfXmlBinder.CreateInstance();
 				ISpcfXmlNamespaceResolver namespaceResolver = SpcfXmlDefaultNamespaceResolver.CreateInstance();
-				ISpcfFilelinkResolver linkResolver = SpcfRestHrefResolver.Instance;
+				ISpcfLinkResolver linkResolver = SpcfRestHrefResolver.Instance;
 
 				binder.DataInjector = SpcfRestXmlDataInjector.CreateInstance();
 
@@ -222,7 +220,6 @@ namespace Intuit.Spc.Foundations.SubsystemSpecific.RestServices.Client
 			// Operation must be reset to GET here, because Save leaves the shared client set to
 			// POST.
 			mRestClient.Operation = "GET";
-			SpcfXmlBinder binder = SpcfXmlBinder.CreateInstance();
 			string invokeResult = (string)mRestClient.Invoke(new object[] {});
 
 			// Returns null for an empty or null reply, and an empty list when the reply has a root
@@ -236,10 +233,10 @@ namespace Intuit.Spc.Foundations.SubsystemSpecific.RestServices.Client
 				if (xmlCollection != null)
 				{
 					retList = SpcfArrayList<object>.CreateInstance<T>();
-					int ij = 0;
-					while (ij < xmlCollection.Size)
+					int i = 0;
+					while (i < xmlCollection.Size)
 					{
-						string xml = xmlCollection.GetItem(ij);
+						string xml = xmlCollection.GetItem(i);
 						SpcfMemoryStream xmlStream = new SpcfMemoryStream(SpcfStringUtil.GetBytes(xml));
 
                         SpcfReader reader = SpcfReader.CreateInstance(xmlStream);
@@ -249,9 +246,9 @@ namespace Intuit.Spc.Foundations.SubsystemSpecific.RestServices.Client
 
 						// A new binder and injector are created for each item, so no injector
 						// state carries over between items.
-						binder = SpcfXmlBinder.CreateInstance();
+						SpcfXmlBinder binder = SpcfXmlBinder.CreateInstance();
 						ISpcfXmlNamespaceResolver namespaceResolver = SpcfXmlDefaultNamespaceResolver.CreateInstance();
-						ISpcfFilelinkResolver linkResolver = SpcfRestHrefResolver.Instance;
+						ISpcfLinkResolver linkResolver = SpcfRestHrefResolver.Instance;
 
 						binder.DataInjector = SpcfRestXmlDataInjector.CreateInstance();
 
@@ -259,7 +256,7 @@ namespace Intuit.Spc.Foundations.SubsystemSpecific.RestServices.Client
 
 						retList.Add(entity);
 
-						ij++;
+						i++;
 					}
 				}
 			}
